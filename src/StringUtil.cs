@@ -1,0 +1,84 @@
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
+
+namespace AIProofread
+{
+    public class StringUtil
+    {
+        private static string[] CutParagraphSentences(string para)
+        {
+            //单字符断句符
+            para = Regex.Replace(para, "([。！？\\?])([^”’])", "$1\x0001$2", RegexOptions.Multiline);
+            //英文省略号
+            para = Regex.Replace(para, @"(\.{6})([^”’])", "$1\x0001$2", RegexOptions.Multiline);
+            //中文省略号
+            para = Regex.Replace(para, @"(\…{2})([^”’])", "$1\x0001$2", RegexOptions.Multiline);
+            //断句号+引号（单字符断句符）
+            para = Regex.Replace(para, "([。！？\\?][”’])([^，。！？\\?])", "$1\x0001$2", RegexOptions.Multiline);
+            return para.Split('\x0001');
+        }
+
+        /// <summary>
+        /// Empty pieces from the line split become extra "\n" on the previous line; empty lines
+        /// before any text are dropped.
+        /// </summary>
+        private static List<string> PreProcessList(string[] paragraphs)
+        {
+            List<string> list = new List<string>();
+            foreach (var para in paragraphs)
+            {
+                if (para.Length == 0)
+                {
+                    if (list.Count > 0)
+                    {
+                        list[list.Count - 1] += "\n";
+                    }
+                }
+                else
+                {
+                    list.Add(para + "\n");
+                }
+            }
+            return list;
+        }
+
+        private static List<string> AfterProcessList(string[] paragraphs)
+        {
+            List<string> list = new List<string>();
+            foreach (var para in paragraphs)
+            {
+                // A piece that is only "\n" joins the previous sentence; a first piece of only
+                // "\n" would fail on an empty list.
+                if (Regex.Match(para, "^\n$").Success)
+                {
+                    list[list.Count - 1] += "\n";
+                    continue;
+                }
+                else
+                {
+                    list.Add(para);
+                }
+            }
+            return list;
+        }
+
+        /// <summary>
+        /// 断句
+        /// </summary>
+        public static List<string> CutTextToSentences(string text)
+        {
+            List<string> list = new List<string>();
+            string[] tmp;
+            // Splitting on "\r" and "\n" separately turns "\r\n" into an empty piece, which
+            // PreProcessList folds back as an extra newline.
+            string[] paragraphs1 = text.Split(new string[] { "\r", "\n", "\r\n" }, System.StringSplitOptions.None);
+            paragraphs1 = PreProcessList(paragraphs1).ToArray();
+            for (int j = 0; j < paragraphs1.Length; j++)
+            {
+                tmp = CutParagraphSentences(paragraphs1[j]);
+                list.AddRange(AfterProcessList(tmp));
+            }
+            return list;
+        }
+    }
+}
