@@ -276,6 +276,26 @@ namespace AIProofread
         }
 
         /// <summary>
+        /// 根据校对项查找已有的书签
+        /// </summary>
+        public static Bookmark FindBookMarkByCorrect(CorrectItem item)
+        {
+            var doc = Globals.ThisAddIn.Application.ActiveDocument;
+            var controls = Globals.Factory.GetVstoObject(doc).Controls;
+            var name = Config.BuildBookmarkName(item.Id);
+            if (controls.Contains(name))
+            {
+                return controls[name] as Bookmark;
+            }
+            // A Word bookmark kept in the saved file but not yet wrapped as a control.
+            if (doc.Bookmarks.Exists(name))
+            {
+                return controls.AddBookmark(doc.Bookmarks[name].Range, name);
+            }
+            return null;
+        }
+
+        /// <summary>
         /// 按照句子序号查找
         /// </summary>
         private static Range FindBySentence(Range paraRange, CorrectContext c, CorrectItem item, Document document)

@@ -327,5 +327,25 @@ namespace AIProofread
         internal Microsoft.Office.Tools.Ribbon.RibbonGroup group2;
         internal Microsoft.Office.Tools.Ribbon.RibbonDropDown dropDown1;
         internal Microsoft.Office.Tools.Ribbon.RibbonGroup grpOther;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton BtnProofreadAll;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton BtnExportProofreadResult;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnClear;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnOpenLexicon;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnSetting;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton ButtonSaveCache;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton ButtonLoadCache;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton BtnGetContact;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton BtnUpdate;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnLogin;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnLogout;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton BtnShowPanel;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnShowPane;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnHidePane;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton BtnOpenLog;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton button1;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton BtnOpenLogger;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton BtnTest;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton BtnOpenAppDir;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton BtnShowVersion;
     }
 }

@@ -180,12 +180,12 @@ namespace AIProofread
 
         private void btnLogin_Click(object sender, RibbonControlEventArgs e)
         {
-            Bridge.bridge.ShowLoginForm();
+            Bridge.bridge.ShowLoginForm(null);
         }
 
         private void btnLogout_Click(object sender, RibbonControlEventArgs e)
         {
-            Bridge.bridge.Logout();
+            Bridge.bridge.Logout(null);
             //退出登录之后，关闭全部已打开的窗口
             Globals.ThisAddIn.HideAllPanel();
         }

@@ -20,6 +20,9 @@ using Range = Microsoft.Office.Interop.Word.Range;
 
 namespace AIProofread.Model
 {
+    // Inside AIProofread the namespace AIProofread.Action would hide System.Action.
+    using Action = System.Action;
+
     public partial class DocumentInfo
     {
         /// <summary>

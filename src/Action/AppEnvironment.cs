@@ -1,0 +1,9 @@
+namespace AIProofread.Action
+{
+    public enum AppEnvironment
+    {
+        Dev,
+        Test,
+        Prod
+    }
+}
