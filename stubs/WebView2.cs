@@ -107,7 +107,7 @@ namespace Microsoft.Web.WebView2.WinForms
             }
             if (!IsDisposed)
             {
-                lines.Items.Add(text);
+                lines.Items.AddRange(text.Replace("\r", "").Split('\n'));
                 lines.TopIndex = lines.Items.Count - 1;
             }
         }

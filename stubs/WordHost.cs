@@ -225,8 +225,10 @@ namespace WordHost
                 if (shade != (int)Word.WdColor.wdColorAutomatic || size != Word.Document.DefaultSize)
                 {
                     page.Select(i, end - i);
-                    page.SelectionBackColor = shade == (int)Word.WdColor.wdColorAutomatic ? Color.White : ColorTranslator.FromOle(shade);
-                    page.SelectionFont = new Font(page.Font.FontFamily, size);
+                    // Mono's RichTextBox draws no background colour: shading shows as underlined text in its colour
+                    bool shaded = shade != (int)Word.WdColor.wdColorAutomatic;
+                    page.SelectionColor = shaded ? ColorTranslator.FromOle(shade) : Color.Black;
+                    page.SelectionFont = new Font(page.Font.FontFamily, size, shaded ? FontStyle.Underline : FontStyle.Regular);
                 }
                 i = end;
             }
