@@ -50,6 +50,7 @@ namespace WordHost
         private readonly RichTextBox page = new RichTextBox { Dock = DockStyle.Fill, ReadOnly = true, HideSelection = false, BackColor = Color.White, Font = new Font(FontFamily.GenericSansSerif, 10.5f) };
         private readonly Panel panes = new Panel { Dock = DockStyle.Right, Width = 0 };
         private readonly ToolStripMenuItem documents = new ToolStripMenuItem("文档");
+        private readonly ToolStripStatusLabel status = new ToolStripStatusLabel();
         private readonly List<(RibbonControl, Control)> controls = new List<(RibbonControl, Control)>();
         private Word.Document shown;
         private int shownVersion = -1, selStart = -1, selEnd = -1;
@@ -78,6 +79,10 @@ namespace WordHost
             menu.Items.Add(documents);
             foreach (RibbonBase rb in addIn.Ribbons)
             {
+                foreach (var tab in rb.Tabs)
+                {
+                    menu.Items.Add(new ToolStripLabel(tab.Label) { ForeColor = Color.DarkBlue });
+                }
                 foreach (var group in rb.Tabs.SelectMany(t => t.Groups))
                 {
                     var box = new FlowLayoutPanel { AutoSize = true, BorderStyle = BorderStyle.FixedSingle, WrapContents = false };
@@ -110,6 +115,7 @@ namespace WordHost
             Controls.Add(panes);
             Controls.Add(ribbon);
             Controls.Add(menu);
+            Controls.Add(new StatusStrip { Items = { status } });
             MainMenuStrip = menu;
             page.SelectionChanged += (s, e) =>
             {
@@ -191,7 +197,7 @@ namespace WordHost
                 }
             }
             panes.Width = visible.Sum(p => p.Width);
-            Text = doc == null ? app.Name : $"{doc.Name}{(doc.Saved ? "" : " *")} - {app.Name}";
+            status.Text = Text = doc == null ? app.Name : $"{doc.Name}{(doc.Saved ? "" : " *")} - {app.Name}";
             if (doc != shown || (doc != null && doc.Version != shownVersion))
             {
                 Draw(doc);

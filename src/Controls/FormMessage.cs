@@ -26,9 +26,12 @@ namespace AIProofread.Controls
                     Close();
                 }
             };
+            var cancel = new Button { Name = "BtnCancel", Text = "取消", Dock = DockStyle.Bottom, Height = 36, DialogResult = DialogResult.Cancel, Visible = !string.IsNullOrEmpty(confirmAction) };
             Controls.Add(new Label { Text = message, Dock = DockStyle.Fill, TextAlign = ContentAlignment.MiddleCenter, Padding = new Padding(12) });
             Controls.Add(confirm);
+            Controls.Add(cancel);
             AcceptButton = confirm;
+            CancelButton = cancel;
         }
 
         public static DialogResult ShowMessage(string message, string confirmText, string confirmAction)
