@@ -3,10 +3,12 @@
 // in \r, table cells and rows in \r\a, \v line break, \f page break), with live ranges that follow
 // edits, bookmarks, and shading and font size kept per character. A .docx is read and written through
 // NPOI (paragraphs and table cells), any other file as UTF-8 lines.
+using NPOI.OpenXmlFormats.Wordprocessing;
 using NPOI.XWPF.UserModel;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
@@ -284,12 +286,18 @@ namespace Microsoft.Office.Interop.Word
             using (var fs = new FileStream(FullName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
                 var docx = new XWPFDocument(fs);
+                var opened = new Dictionary<string, (string, int)>();
                 foreach (var element in docx.BodyElements)
                 {
                     if (element is XWPFParagraph p)
                     {
                         int start = text.Length;
-                        Append((p.IsPageBreak ? "\f" : "") + p.ParagraphText.Replace('\n', '\v') + "\r");
+                        Append(p.IsPageBreak ? "\f" : "");
+                        if (!ReadRuns(p, opened))
+                        {
+                            Append(p.ParagraphText.Replace('\n', '\v'));
+                        }
+                        Append("\r");
                         if (p.GetNumID() != null)
                         {
                             lists.Add(new Range(this, start, text.Length));
@@ -328,7 +336,7 @@ namespace Microsoft.Office.Interop.Word
                 var table = tables.FirstOrDefault(t => t.Start <= s && s < t.End);
                 if (table == null)
                 {
-                    WriteRuns(docx.CreateParagraph(), Str.Substring(s, e - s).TrimEnd('\r'));
+                    WriteParagraph(docx.CreateParagraph(), s, Str[e - 1] == '\r' ? e - 1 : e);
                 }
                 else if (table.Start == s)
                 {
@@ -341,7 +349,96 @@ namespace Microsoft.Office.Interop.Word
             }
         }
 
-        private static void WriteRuns(XWPFParagraph paragraph, string value)
+        /// <summary>Reads a paragraph run by run with its bookmarks, shading and font sizes; false when its runs don't hold all its text.</summary>
+        private bool ReadRuns(XWPFParagraph p, Dictionary<string, (string, int)> opened)
+        {
+            var runs = p.GetCTP().Items.OfType<CT_R>().ToList();
+            var texts = runs.Select(r => string.Concat(r.Items.Cast<object>().Zip(r.ItemsElementName, (item, kind) =>
+                item is CT_Text t ? t.Value : item is CT_Br br ? (br.type == ST_BrType.page ? "\f" : "\v") : kind == RunItemsChoiceType.tab ? "\t" : ""))).ToList();
+            if (string.Concat(texts).Replace('\f', '\n').Replace('\v', '\n') != p.ParagraphText)
+            {
+                return false;
+            }
+            foreach (var item in p.GetCTP().Items)
+            {
+                if (item is CT_Bookmark b)
+                {
+                    opened[b.id] = (b.name, text.Length);
+                }
+                else if (item is CT_MarkupRange end && opened.TryGetValue(end.id, out var mark))
+                {
+                    marks.Add(new Bookmark(this, mark.Item1, new Range(this, mark.Item2, text.Length)));
+                    opened.Remove(end.id);
+                }
+                else if (item is CT_R run)
+                {
+                    int start = text.Length;
+                    Append(texts[runs.IndexOf(run)]);
+                    var fill = run.rPr?.shd?.fill;
+                    double size = new XWPFRun(run, p).FontSize;
+                    for (int i = start; i < text.Length; i++)
+                    {
+                        if (fill != null && fill != "auto")
+                        {
+                            shading[i] = ColorTranslator.ToOle(ColorTranslator.FromHtml("#" + fill));
+                        }
+                        if (size > 0)
+                        {
+                            sizes[i] = (float)size;
+                        }
+                    }
+                }
+            }
+            return true;
+        }
+
+        /// <summary>Writes the text [s, e) as runs cut where shading or size change, with the bookmarks that start or end in it.</summary>
+        private void WriteParagraph(XWPFParagraph paragraph, int s, int e)
+        {
+            var ctp = paragraph.GetCTP();
+            var cuts = new SortedSet<int> { s, e };
+            foreach (var mark in marks)
+            {
+                cuts.Add(Math.Min(Math.Max(mark.Range.Start, s), e));
+                cuts.Add(Math.Min(Math.Max(mark.Range.End, s), e));
+            }
+            for (int i = s + 1; i < e; i++)
+            {
+                if (shading[i] != shading[i - 1] || sizes[i] != sizes[i - 1])
+                {
+                    cuts.Add(i);
+                }
+            }
+            var points = cuts.ToList();
+            for (int k = 0; k < points.Count; k++)
+            {
+                int p = points[k];
+                for (int id = 0; id < marks.Count; id++)
+                {
+                    var range = marks[id].Range;
+                    if (range.End == p && range.Start < p)
+                    {
+                        ctp.AddNewBookmarkEnd().id = id.ToString();
+                    }
+                    if (range.Start == p)
+                    {
+                        var start = ctp.AddNewBookmarkStart();
+                        start.id = id.ToString();
+                        start.name = marks[id].Name;
+                        if (range.End == p)
+                        {
+                            ctp.AddNewBookmarkEnd().id = id.ToString();
+                        }
+                    }
+                }
+                if (k + 1 < points.Count)
+                {
+                    WriteRuns(paragraph, Str.Substring(p, points[k + 1] - p), shading[p], sizes[p]);
+                }
+            }
+        }
+
+        private static void WriteRuns(XWPFParagraph paragraph, string value, int shade, float size)
         {
             var pages = value.Split('\f');
             for (int i = 0; i < pages.Length; i++)
@@ -359,6 +456,16 @@ namespace Microsoft.Office.Interop.Word
                         run.AddBreak();
                     }
                     run.SetText(lines[j]);
+                    if (shade != (int)WdColor.wdColorAutomatic)
+                    {
+                        var shd = run.GetCTR().AddNewRPr().AddNewShd();
+                        shd.val = ST_Shd.clear;
+                        shd.fill = ColorTranslator.ToHtml(ColorTranslator.FromOle(shade)).TrimStart('#');
+                    }
+                    if (size != DefaultSize)
+                    {
+                        run.FontSize = size;
+                    }
                 }
             }
         }
