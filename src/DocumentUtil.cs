@@ -93,9 +93,9 @@ namespace AIProofread
             RemoveBookmark(null);
         }
 
-        public static void ClearProofreadMarks()
+        public static void ClearProofreadMarks(Document document)
         {
-            var _doc = Globals.ThisAddIn.Application.ActiveDocument;
+            var _doc = document;
             var _bookMarks = _doc.Bookmarks;
             // Reading Controls forces the VSTO host object for the document to exist before
             // bookmarks are deleted.
@@ -141,7 +141,7 @@ namespace AIProofread
             {
                 if (bookmark.Name == markId)
                 {
-                    bookmark.Range.Shading.BackgroundPatternColor = wdColorBlack;
+                    bookmark.Range.Shading.BackgroundPatternColor = wdColorAutomatic;
                     bookmark.Delete();
                 }
             }
@@ -283,16 +283,12 @@ namespace AIProofread
             var doc = Globals.ThisAddIn.Application.ActiveDocument;
             var controls = Globals.Factory.GetVstoObject(doc).Controls;
             var name = Config.BuildBookmarkName(item.Id);
-            if (controls.Contains(name))
+            if (!doc.Bookmarks.Exists(name))
             {
-                return controls[name] as Bookmark;
+                return null;
             }
-            // A Word bookmark kept in the saved file but not yet wrapped as a control.
-            if (doc.Bookmarks.Exists(name))
-            {
-                return controls.AddBookmark(doc.Bookmarks[name].Range, name);
-            }
-            return null;
+            // A Word bookmark kept in the saved file is not yet wrapped as a control.
+            return controls.Contains(name) ? controls[name] as Bookmark : controls.AddBookmark(doc.Bookmarks[name].Range, name);
         }
 
         /// <summary>

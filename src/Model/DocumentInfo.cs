@@ -595,7 +595,7 @@ namespace AIProofread.Model
                     }
                 }
 
-                DocumentUtil.ClearProofreadMarks();
+                DocumentUtil.ClearProofreadMarks(CurrentDocument);
             } 
             catch (Exception e)
             {
