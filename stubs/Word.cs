@@ -138,6 +138,7 @@ namespace Microsoft.Office.Interop.Word
         internal const float DefaultSize = 10.5f;
         private readonly StringBuilder text = new StringBuilder();
         private string cache;
+        private List<(int, int)> spans;
         internal readonly List<int> shading = new List<int>(), foreground = new List<int>();
         internal readonly List<float> sizes = new List<float>();
         private readonly List<WeakReference<Range>> live = new List<WeakReference<Range>>();
@@ -181,7 +182,7 @@ namespace Microsoft.Office.Interop.Word
 
         public Paragraphs Paragraphs => Content.Paragraphs;
         public Sections Sections => new Sections(this);
-        public Tables Tables => new Tables(tables.Count);
+        public Counter Tables => new Counter(tables.Count);
         public Counter Words => new Counter(Regex.Matches(Str, @"[A-Za-z0-9_']+|[^\s\a]").Count);
         public Counter Characters => new Counter(text.Length);
         public Bookmarks Bookmarks => new Bookmarks(this, null);
@@ -197,6 +198,7 @@ namespace Microsoft.Office.Interop.Word
         internal void Changed()
         {
             cache = null;
+            spans = null;
             Saved = false;
             Version++;
         }
@@ -248,12 +250,17 @@ namespace Microsoft.Office.Interop.Word
             foreground.AddRange(Enumerable.Repeat((int)WdColor.wdColorAutomatic, value.Length));
             sizes.AddRange(Enumerable.Repeat(DefaultSize, value.Length));
             cache = null;
+            spans = null;
         }
 
         /// <summary>(start, end) of every paragraph: each ends after \r, or after \r\a in a table.</summary>
         internal List<(int, int)> ParagraphSpans()
         {
-            var spans = new List<(int, int)>();
+            if (spans != null)
+            {
+                return spans;
+            }
+            spans = new List<(int, int)>();
             string t = Str;
             int start = 0;
             for (int i = 0; i < t.Length; i++)
@@ -572,7 +579,7 @@ namespace Microsoft.Office.Interop.Word
 
         public Paragraphs Paragraphs => new Paragraphs(doc, Start, End);
         public Sentences Sentences => new Sentences(this);
-        public Tables Tables => new Tables(doc.tables.Count(t => Overlaps(t.Start, t.End)));
+        public Counter Tables => new Counter(doc.tables.Count(t => Overlaps(t.Start, t.End)));
         public Counter Footnotes => new Counter(0);
         public Counter Endnotes => new Counter(0);
         public ListFormat ListFormat => new ListFormat(doc.lists.Any(l => l.Start <= Start && Start < l.End) ? WdListType.wdListBullet : WdListType.wdListNoNumbering);
@@ -698,7 +705,6 @@ namespace Microsoft.Office.Interop.Word
 
         public int Count => list.Count;
         public Range this[int index] => list[index - 1];
-        public Range First => list[0];
     }
 
     public class Sections : IEnumerable
@@ -726,16 +732,6 @@ namespace Microsoft.Office.Interop.Word
     public class Section
     {
         public Range Range { get; internal set; }
-    }
-
-    public class Tables
-    {
-        internal Tables(int count)
-        {
-            Count = count;
-        }
-
-        public int Count { get; }
     }
 
     public class ListFormat

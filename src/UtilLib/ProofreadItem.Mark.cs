@@ -7,7 +7,7 @@ namespace UtilLib
         private Bookmark _mark;
 
         /// <summary>
-        /// The highlight bookmark; selecting it in the document selects the item in the panel.
+        /// The highlight bookmark; selecting it in the document selects this mark.
         /// </summary>
         public Bookmark mark
         {
