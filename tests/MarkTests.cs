@@ -102,6 +102,7 @@ namespace AIProofread.Tests
             host.Run(() => word.Range(6, 6).Select());
             Assert.Equal(new[] { 12.5f, 10.5f }, new[] { Size(1), Size(2) });
             Assert.Equal((6, 7), host.Run(() => (word.ActiveWindow.Selection.Range.Start, word.ActiveWindow.Selection.Range.End)));
+            Assert.Equal("{\"message\":\"select-proofread\",\"data\":1}", host.Posted(doc).Last());
         }
 
         [Fact]

@@ -100,7 +100,7 @@ namespace UtilLib
 
         private void OnMarkSelected(object sender, SelectionEventArgs e)
         {
-            Bridge.bridge.SelectMarkById(content.Id, DocumentId);
+            Globals.ThisAddIn.ActiveDocument?.SelectMarkById(content.Id);
         }
 
         /**
