@@ -228,14 +228,12 @@ namespace WordHost
                 {
                     end++;
                 }
-                if (shade != (int)Word.WdColor.wdColorAutomatic || size != Word.Document.DefaultSize)
-                {
-                    page.Select(i, end - i);
-                    // Mono's RichTextBox draws no background colour: shading shows as underlined text in its colour
-                    bool shaded = shade != (int)Word.WdColor.wdColorAutomatic;
-                    page.SelectionColor = shaded ? ColorTranslator.FromOle(shade) : Color.Black;
-                    page.SelectionFont = new Font(page.Font.FontFamily, size, shaded ? FontStyle.Underline : FontStyle.Regular);
-                }
+                // every run is formatted, plain ones too: Mono keeps the old formatting when the text is unchanged
+                page.Select(i, end - i);
+                // Mono's RichTextBox draws no background colour: shading shows as underlined text in its colour
+                bool shaded = shade != (int)Word.WdColor.wdColorAutomatic;
+                page.SelectionColor = shaded ? ColorTranslator.FromOle(shade) : Color.Black;
+                page.SelectionFont = new Font(page.Font.FontFamily, size, shaded ? FontStyle.Underline : FontStyle.Regular);
                 i = end;
             }
             drawing = false;

@@ -53,7 +53,7 @@ namespace AIProofread.Tests
         }
 
         private static string Version(string version, int type, int ext = 0)
-            => $"{{\"version\":\"{version}\",\"message\":\"AI校对王 {version}\",\"ext\":{ext},\"downloadUrl\":\"ftp://127.0.0.1/x\",\"upgradeType\":{type}}}";
+            => $"{{\"version\":\"{version}\",\"message\":\"新版本 {version} 已发布\",\"ext\":{ext},\"downloadUrl\":\"ftp://127.0.0.1/x\",\"upgradeType\":{type}}}";
 
         private void Serve(string version, int type, int code = 0) => answer = $"{{\"code\":{code},\"data\":{Version(version, type)}}}";
 
@@ -103,7 +103,7 @@ namespace AIProofread.Tests
             Assert.Equal("当前版本为最新版本，无需升级", host.Confirm());
 
             host.Run(() => B.ShowUpgrade(Version("9.0.0", 0, ext: 1)));
-            Assert.Equal("AI校对王 9.0.0", host.AnswerMessageBox("Yes"));
+            Assert.Equal("新版本 9.0.0 已发布", host.AnswerMessageBox("Yes"));
             Assert.Equal("打开网页失败", host.Confirm()); // only http(s) addresses go to the browser
 
             host.Run(() => B.ShowUpgrade(Version("9.0.0", 1), true));
