@@ -837,6 +837,7 @@ namespace Microsoft.Office.Interop.Word
         internal Bookmarks(Document doc, Func<Bookmark, bool> filter)
         {
             this.doc = doc;
+            // a copy, so Delete() inside a foreach is safe
             list = doc.marks.Where(filter ?? (b => true)).ToList();
         }
 
@@ -853,8 +854,7 @@ namespace Microsoft.Office.Interop.Word
             return mark;
         }
 
-        // a copy, so Delete() inside a foreach is safe
-        public IEnumerator GetEnumerator() => list.ToList().GetEnumerator();
+        public IEnumerator GetEnumerator() => list.GetEnumerator();
     }
 
     public class Selection
