@@ -73,7 +73,7 @@ namespace Microsoft.Office.Tools
             return pane;
         }
 
-        public IEnumerator<CustomTaskPane> GetEnumerator() => panes.ToList().GetEnumerator();
+        public IEnumerator<CustomTaskPane> GetEnumerator() => panes.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 

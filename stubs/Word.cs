@@ -117,7 +117,7 @@ namespace Microsoft.Office.Interop.Word
             return Open((string)FileName);
         }
 
-        public IEnumerator<Document> GetEnumerator() => list.ToList().GetEnumerator();
+        public IEnumerator<Document> GetEnumerator() => list.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
