@@ -421,7 +421,7 @@ namespace AIProofread
                     webViewDict.Add(name, webView);
                 }
 
-                CoreWebView2EnvironmentOptions options = new CoreWebView2EnvironmentOptions("--disable-web-security");
+                CoreWebView2EnvironmentOptions options = new CoreWebView2EnvironmentOptions();
                 var env = await CoreWebView2Environment.CreateAsync(null, Config.WEB_DATA_PATH, options);
                 await webView.EnsureCoreWebView2Async(env);
                 webView.CoreWebView2.AddHostObjectToScript("bridge", Bridge.bridge);
@@ -651,7 +651,7 @@ namespace AIProofread
         {
             try
             {
-                File.WriteAllText(path, content);
+                File.WriteAllText(DataFilePath(path), content);
                 return BridgeResult.Success("ok");
             }
             catch (Exception ex)
@@ -673,10 +673,25 @@ namespace AIProofread
             }
         }
 
+        /// <summary>
+        /// 面板读写的文件只能在插件数据目录内
+        /// </summary>
+        private static string DataFilePath(string path)
+        {
+            string folder = Path.GetFullPath(Config.APP_DATA_PATH) + Path.DirectorySeparatorChar;
+            string full = Path.GetFullPath(Path.Combine(folder, path));
+            if (!full.StartsWith(folder, StringComparison.OrdinalIgnoreCase))
+            {
+                throw new UnauthorizedAccessException("路径不在插件数据目录内");
+            }
+            return full;
+        }
+
         public string ReadText(string path)
         {
             try
             {
+                path = DataFilePath(path);
                 if (!File.Exists(path))
                 {
                     return BridgeResult.Error(-1, "文件不存在");
@@ -742,7 +757,7 @@ namespace AIProofread
         /// <returns></returns>
         public bool CacheExists(int documentId)
         {
-            return File.Exists(Globals.ThisAddIn.GetDocumentById(documentId).ProofreadCachePath);
+            return File.Exists(Globals.ThisAddIn.GetDocumentById(documentId)?.ProofreadCachePath);
         }
 
         /// <summary>

@@ -5,6 +5,7 @@ using NPOI.XSSF.UserModel;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using UtilLib;
 using Colors = UtilLib.Colors;
@@ -100,7 +101,9 @@ namespace AIProofread
             // Reading Controls forces the VSTO host object for the document to exist before
             // bookmarks are deleted.
             _ = Globals.Factory.GetVstoObject(_doc).Controls;
-            foreach (Word.Bookmark bookmark in _bookMarks)
+            // A copy, because deleting from Word's live collection while enumerating it skips the
+            // bookmark after each deleted one.
+            foreach (Word.Bookmark bookmark in _bookMarks.Cast<Word.Bookmark>().ToList())
             {
                 // Only bookmarks whose names the config recognises as proofreading marks are
                 // cleared; the shading is reset before deleting so it does not outlive the

@@ -44,71 +44,76 @@ namespace AIProofread
             List<DocumentText> list = new List<DocumentText>();
 
             //速度慢，稳定性略差（但不会出现词句数量不对齐的问题）
-            using (FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            try
             {
-                var xWPFDocument = new XWPFDocument(fs);
-
-                var paragraphs = xWPFDocument.Paragraphs;
-
-                // Indexes are 1-based so they match Word's paragraph numbering. Table and
-                // content-control elements still advance the index, so later paragraphs keep their
-                // Word position.
-                int index = 1;
-                foreach (var element in xWPFDocument.BodyElements)
+                using (FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
-                    if (element is XWPFParagraph)
-                    {
-                        XWPFParagraph paragraph = (XWPFParagraph)element;
-                        list.Add(new DocumentText(paragraph.ParagraphText.Replace("\u0002", ""), index++));
-                    }
-                    else if (element is XWPFTable)
-                    {
-                        XWPFTable table = (XWPFTable)element;
+                    var xWPFDocument = new XWPFDocument(fs);
 
-                        // Table text is not collected. Each cell paragraph still takes one index,
-                        // and each row takes one more for its end-of-row mark. For example, a
-                        // 2-row table with 3 single-paragraph cells per row uses 8 indexes.
-                        foreach (var row in table.Rows)
+                    var paragraphs = xWPFDocument.Paragraphs;
+
+                    // Indexes are 1-based so they match Word's paragraph numbering. Table and
+                    // content-control elements still advance the index, so later paragraphs keep their
+                    // Word position.
+                    int index = 1;
+                    foreach (var element in xWPFDocument.BodyElements)
+                    {
+                        if (element is XWPFParagraph)
                         {
-                            foreach (var cell in row.GetTableCells())
-                            {
-                                foreach (var p in cell.Paragraphs)
-                                {
-                                    index++;
-                                }
-                            }
-                            index++;
+                            XWPFParagraph paragraph = (XWPFParagraph)element;
+                            list.Add(new DocumentText(paragraph.ParagraphText.Replace("\u0002", ""), index++));
                         }
-                    }
-                    else if (element is XWPFSDT)
-                    {
-                        XWPFSDT contentControl = (XWPFSDT)element;
-
-                        // The control's text is split on line breaks. Each piece, including empty
-                        // ones, becomes its own entry with its own index.
-                        var split = contentControl.Content.Text.Split(new string[] { "\n", "\r", "\r\n", "\f" }, StringSplitOptions.None);
-                        foreach (var text in split)
+                        else if (element is XWPFTable)
                         {
-                            list.Add(new DocumentText(text.Replace("\u0002", ""), index++));
+                            XWPFTable table = (XWPFTable)element;
+
+                            // Table text is not collected. Each cell paragraph still takes one index,
+                            // and each row takes one more for its end-of-row mark. For example, a
+                            // 2-row table with 3 single-paragraph cells per row uses 8 indexes.
+                            foreach (var row in table.Rows)
+                            {
+                                foreach (var cell in row.GetTableCells())
+                                {
+                                    foreach (var p in cell.Paragraphs)
+                                    {
+                                        index++;
+                                    }
+                                }
+                                index++;
+                            }
+                        }
+                        else if (element is XWPFSDT)
+                        {
+                            XWPFSDT contentControl = (XWPFSDT)element;
+
+                            // The control's text is split on line breaks. Each piece, including empty
+                            // ones, becomes its own entry with its own index.
+                            var split = contentControl.Content.Text.Split(new string[] { "\n", "\r", "\r\n", "\f" }, StringSplitOptions.None);
+                            foreach (var text in split)
+                            {
+                                list.Add(new DocumentText(text.Replace("\u0002", ""), index++));
+                            }
                         }
                     }
                 }
+            }
+            finally
+            {
+                // The file at path is always a temporary copy or a converted .docx, never the open
+                // document, so deleting it leaves the source untouched, also when reading it failed.
+                File.Delete(path);
             }
 
             Dictionary<string, object> dic = new Dictionary<string, object>();
             dic.Add("list", list);
             dic.Add("text", fullText);
-            // The file at path is always a temporary copy or a converted .docx, never the open
-            // document, so deleting it leaves the source untouched.
-            File.Delete(path);
 
             return dic;
         }
 
         /// <summary>
-        /// Returns the path of a readable copy of the document, and the caller must delete it. For
-        /// .doc files this path is a .docx written beside the original rather than in the temp
-        /// folder.
+        /// Returns the path of a readable copy of the document in the temp folder, and the caller
+        /// must delete it. For .doc files this path is the copy converted to .docx.
         /// </summary>
         public static string GetReadDocumentFilePath(Microsoft.Office.Interop.Word.Document doc)
         {
@@ -119,18 +124,19 @@ namespace AIProofread
             string tempPath = Path.GetTempFileName();
 
             // ========== 复制原始文档到临时文件，防止损坏源文档 ==========            
-            FileStream fs1 = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-            // The whole source file is loaded into memory in a single Read call.
-            Byte[] bytes = new Byte[fs1.Length];
-            fs1.Read(bytes, 0, bytes.Length);
+            using (FileStream fs1 = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            {
+                // The whole source file is loaded into memory in a single Read call.
+                Byte[] bytes = new Byte[fs1.Length];
+                fs1.Read(bytes, 0, bytes.Length);
 
 
-            //----------写入文件流
-            FileStream fs2 = new FileStream(tempPath, FileMode.OpenOrCreate, FileAccess.ReadWrite);
-            fs2.Write(bytes, 0, bytes.Length);
-
-            fs2.Close();
-            fs1.Close();
+                //----------写入文件流
+                using (FileStream fs2 = new FileStream(tempPath, FileMode.OpenOrCreate, FileAccess.ReadWrite))
+                {
+                    fs2.Write(bytes, 0, bytes.Length);
+                }
+            }
             // ========== 复制原始文档到临时文件，防止损坏源文档 ==========
 
             if (extension.ToLower().EndsWith("doc"))
@@ -159,32 +165,36 @@ namespace AIProofread
                 object objDocumentDirection = oMissing;
                 object objNoEncodeDialog = oMissing;
 
-                //打开文档
-                NoMacroDoc = NoMacroDocs.OpenNoRepairDialog(
-                    ref objname, ref objEncoding, ref oTrue,
-                    ref oFalse, ref objTmplate,
-                    ref objOpenDocNewTemp, ref oMissing, ref objWritePassword, ref objPassword,
-                    ref objRecentFiles, ref objEncoding, ref objVisible, ref objRevert, ref objStartup, ref objStartup);
-
-                // Output goes to the original's name plus ".docx", e.g. "a.doc" becomes
-                // "a.doc.docx" in the same folder. An existing file with that name is overwritten
-                // by SaveAs2.
-                string newPath = path + ".docx";
-
-                object NewFileObj = newPath;
-                NoMacroDoc.SaveAs2(
-                       ref NewFileObj, Microsoft.Office.Interop.Word.WdSaveFormat.wdFormatXMLDocument,
-                       ref oMissing, ref oMissing, ref oFalse,
-                       ref oMissing, ref oMissing, ref oMissing,
-                       ref oMissing, ref oMissing, ref oMissing,
-                       ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing);
-
                 object oMissing2 = System.Reflection.Missing.Value;
                 object oSaveOption = Microsoft.Office.Interop.Word.WdSaveOptions.wdDoNotSaveChanges;
-                NoMacroDoc.Close(ref oSaveOption, ref oMissing2, ref oMissing2);
-                // Quitting the private instance keeps the extra Word process from staying alive
-                // after each conversion.
-                NoMacroWordApp.Quit(ref oSaveOption, ref oMissing2, ref oMissing2);
+                // Output goes to the temp copy's name plus ".docx", so no file of the user's is
+                // overwritten by SaveAs2.
+                string newPath = tempPath + ".docx";
+                try
+                {
+                    //打开文档
+                    NoMacroDoc = NoMacroDocs.OpenNoRepairDialog(
+                        ref objname, ref objEncoding, ref oTrue,
+                        ref oFalse, ref objTmplate,
+                        ref objOpenDocNewTemp, ref oMissing, ref objWritePassword, ref objPassword,
+                        ref objRecentFiles, ref objEncoding, ref objVisible, ref objRevert, ref objStartup, ref objStartup);
+
+                    object NewFileObj = newPath;
+                    NoMacroDoc.SaveAs2(
+                           ref NewFileObj, Microsoft.Office.Interop.Word.WdSaveFormat.wdFormatXMLDocument,
+                           ref oMissing, ref oMissing, ref oFalse,
+                           ref oMissing, ref oMissing, ref oMissing,
+                           ref oMissing, ref oMissing, ref oMissing,
+                           ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing);
+
+                    NoMacroDoc.Close(ref oSaveOption, ref oMissing2, ref oMissing2);
+                }
+                finally
+                {
+                    // Quitting the private instance keeps the extra Word process from staying alive
+                    // after each conversion, also one that failed.
+                    NoMacroWordApp.Quit(ref oSaveOption, ref oMissing2, ref oMissing2);
+                }
 
                 // Once the .docx exists, the raw temp copy is no longer needed, and the returned
                 // path switches to the converted file.
@@ -310,14 +320,15 @@ namespace AIProofread
             }
             try
             {
-                StreamWriter writer = File.AppendText(logFilePath);
-                writer.WriteLine("***************************[" + tag + "]***************************");
-                writer.WriteLine("消息：" + message);
-                writer.WriteLine("时间：" + time);
-                writer.WriteLine();
-                writer.Flush();
-                writer.Close();
-                writer.Dispose();
+                using (StreamWriter writer = File.AppendText(logFilePath))
+                {
+                    writer.WriteLine("***************************[" + tag + "]***************************");
+                    writer.WriteLine("消息：" + message);
+                    writer.WriteLine("时间：" + time);
+                    writer.WriteLine();
+                    writer.Flush();
+                    writer.Close();
+                }
             }
             catch (Exception)
             {

@@ -47,11 +47,11 @@ namespace AIProofread
             List<string> list = new List<string>();
             foreach (var para in paragraphs)
             {
-                // A piece that is only "\n" joins the previous sentence; a first piece of only
-                // "\n" would fail on an empty list.
-                if (Regex.Match(para, "^\n$").Success)
+                // A piece of only "\n"s joins the previous sentence with all of them; a first
+                // such piece would fail on an empty list.
+                if (Regex.Match(para, "^\n+$").Success)
                 {
-                    list[list.Count - 1] += "\n";
+                    list[list.Count - 1] += para;
                     continue;
                 }
                 else

@@ -81,6 +81,14 @@ namespace AIProofread.Tests
                 }
             }
             Assert.Equal("他们在北京工做。好。\r我们们去公园。好。\r今天天气很好 我们去吧。好。\r", Text);
+
+            // text shaded before it was marked gets its own shading back
+            var yellow = (Auto)0x00FFFF;
+            var doc = host.OpenDoc(2, "工做。").CurrentDocument;
+            host.Run(() => doc.Range(1, 2).Shading.BackgroundPatternColor = yellow);
+            host.Run(() => B.InitContent(Json(Ctx(1, 1, "工做。", Item(1, "r", "做", "作", 1, 1))), 2));
+            host.Run(() => B.processMark(1, 1)); // accept
+            Assert.Equal(("作", yellow), host.Mark("ai_proofread_1"));
         }
 
         [Fact]

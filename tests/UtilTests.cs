@@ -14,8 +14,10 @@ namespace AIProofread.Tests
         [Fact]
         public void CutTextToSentencesSplitsAfterEndMarksKeepingClosingQuotesAndLineEnds()
         {
-            Assert.Equal(new[] { "你好。", "世界！\n", "他说：“好。”", "然后走了……", "对吗?", "是\n", "Wait......", "ok？\n" },
+            Assert.Equal(new[] { "你好。", "世界！\n", "他说：“好。”", "然后走了……", "对吗?", "是\n", "Wait......", "ok？\n\n" },
                 StringUtil.CutTextToSentences("你好。世界！\r他说：“好。”然后走了……对吗?是\rWait......ok？\r"));
+            // a blank line after a sentence stays with it
+            Assert.Equal(new[] { "甲。\n\n", "乙\n" }, StringUtil.CutTextToSentences("甲。\r\r乙"));
         }
 
         [Fact]
@@ -56,13 +58,28 @@ namespace AIProofread.Tests
         }
 
         [Fact]
-        public void WriteTextAndReadTextAnswerWithBridgeResults()
+        public void WriteTextAndReadTextAnswerWithBridgeResultsInsideTheDataFolder()
         {
-            var path = Path.Combine(host.Dir, "文本.txt");
-            Assert.Equal(0, (int)J(B.WriteText("内容", path))["code"]);
-            Assert.Equal("内容", (string)J(B.ReadText(path))["data"]);
-            Assert.Equal("文件不存在", (string)J(B.ReadText(path + ".none"))["message"]);
-            Assert.Equal(-1, (int)J(B.WriteText("内容", Path.Combine(host.Dir, "none", "a.txt")))["code"]);
+            var name = "文本" + Guid.NewGuid().ToString("N") + ".txt";
+            Directory.CreateDirectory(Config.APP_DATA_PATH); // the browser's data folder is made there at start
+            try
+            {
+                Assert.Equal(0, (int)J(B.WriteText("内容", name))["code"]);
+                Assert.Equal("内容", (string)J(B.ReadText(name))["data"]);
+                Assert.Equal("文件不存在", (string)J(B.ReadText(name + ".none"))["message"]);
+                Assert.Equal(-1, (int)J(B.WriteText("内容", Path.Combine("none", "a.txt")))["code"]);
+            }
+            finally
+            {
+                File.Delete(Path.Combine(Config.APP_DATA_PATH, name));
+            }
+
+            // the panel reaches no file outside it
+            var outside = Path.Combine(host.Dir, "外.txt");
+            Assert.Equal(-1, (int)J(B.WriteText("内容", outside))["code"]);
+            Assert.False(File.Exists(outside));
+            File.WriteAllText(outside, "私密");
+            Assert.Equal(-1, (int)J(B.ReadText(outside))["code"]);
         }
     }
 }

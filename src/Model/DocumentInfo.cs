@@ -406,9 +406,7 @@ namespace AIProofread.Model
         /// <returns></returns>
         public string GetSelectedText()
         {
-            // Returns the whole document's text, the same as GetText, not only the current
-            // selection.
-            return CurrentDocument.Range(ref missing, ref missing).Text;
+            return CurrentDocument.ActiveWindow.Selection.Text;
         }
 
         /// <summary>
@@ -484,10 +482,9 @@ namespace AIProofread.Model
             string text = paragraphRange.Text;
             int paragraphstart = paragraphRange.Start;
             Range paragraphSentence = paragraphRange.Sentences[ctx.SentenceNumber];
-            // The sentence's absolute start is stored, and then the paragraph start is added to it
-            // again below.
+            // The sentence's start is already absolute in the document.
             ctx.SentenceOffset = paragraphSentence.Start;
-            int sentenceOffset = paragraphstart + ctx.SentenceOffset;
+            int sentenceOffset = ctx.SentenceOffset;
             // Fast path: if the sentence still matches the proofread text, the edit's offsets
             // inside it are used directly, but only when the text there still equals Origin.
             if ((paragraphSentence.Text == ctx.Insert))
@@ -742,19 +739,20 @@ namespace AIProofread.Model
                     }
                 }
             }
-            try
+            // Placeholders are filled only after every item has been located; filling them
+            // earlier would shift the text and offsets that later items are searched against.
+            foreach(var item in insertItems)
             {
-                // Placeholders are filled only after every item has been located; filling them
-                // earlier would shift the text and offsets that later items are searched against.
-                foreach(var item in insertItems)
+                try
                 {
                     // 生成一个空白格
                     item.Mark.Text = ToolUtil.GetBlankText(item.InsertLength);
                     SetMarkStyle(item.Mark);
                 }
-            }
-            catch (Exception)
-            {
+                catch (Exception e)
+                {
+                    Logger.Log(e);
+                }
             }
             insertItems.Clear();
             MainPanelWebMessage.DisabledProofreadItem(disabledItems);
@@ -782,7 +780,7 @@ namespace AIProofread.Model
             marks.Clear();
             foreach (CorrectContext correct in list)
             {
-                correct.CorrectItems.ForEach(item =>
+                correct.CorrectItems?.ForEach(item =>
                 {
                     Bookmark mark = DocumentUtil.FindBookMarkByCorrect(item);
                     if (mark != null)
@@ -843,9 +841,9 @@ namespace AIProofread.Model
 
         public string GetOriginFileData()
         {
-            // Reads the saved file on disk, so unsaved edits are not included; FileShare.Read lets
-            // this open while Word holds the file.
-            using (FileStream fs = new FileStream(CurrentDocument.FullName, FileMode.Open, FileAccess.Read, FileShare.Read))
+            // Reads the saved file on disk, so unsaved edits are not included; FileShare.ReadWrite
+            // lets this open while Word holds the file open for writing.
+            using (FileStream fs = new FileStream(CurrentDocument.FullName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
                 byte[] byteData = new byte[fs.Length];
                 fs.Read(byteData, 0, byteData.Length);

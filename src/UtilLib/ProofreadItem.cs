@@ -159,7 +159,7 @@ namespace UtilLib
             {
                 mark.Range.Font.Size = originSize;
                 mark.Shading.ForegroundPatternColor = originColor;
-                mark.Range.Shading.BackgroundPatternColor = originColor;
+                mark.Range.Shading.BackgroundPatternColor = originBackgroundColor;
             } catch(Exception e)
             {
                 Logger.Log(e);
