@@ -34,9 +34,7 @@ namespace AIProofread
         /// </summary>
         public static Bookmark AddBookmark(string color, int start, int end)
         {
-            var _doc = Globals.ThisAddIn.Application.ActiveDocument;
-
-            var doc = _doc;
+            var doc = Globals.ThisAddIn.Application.ActiveDocument;
 
             var docEnd = doc.Range().End;
             // Positions past the end of the document would make Range throw, so null is returned
@@ -46,7 +44,7 @@ namespace AIProofread
                 return null;
             }
 
-            var manageDoc = Globals.Factory.GetVstoObject(_doc);
+            var manageDoc = Globals.Factory.GetVstoObject(doc);
             object rangeStart = start;
             object rangeEnd = end;
             var range = manageDoc.Range(ref rangeStart, ref rangeEnd);
@@ -64,10 +62,9 @@ namespace AIProofread
         public static void SectionAddMark(string color)
         {
             var manageDoc = Globals.Factory.GetVstoObject(Globals.ThisAddIn.Application.ActiveDocument);
-            var sections = Globals.ThisAddIn.Application.ActiveDocument.Sections;
-            foreach (var section in manageDoc.Sections)
+            foreach (Word.Section section in manageDoc.Sections)
             {
-                var range = ((Word.Section)section).Range;
+                var range = section.Range;
                 Bookmark bookmark = manageDoc.Controls.AddBookmark(range, $"ai_mark_{markId++}");
                 bookmark.Tag = "ai_proofread";
                 range.Shading.BackgroundPatternColor = (Word.WdColor)System.Drawing.ColorTranslator.ToOle(Colors.FromHex(color));
@@ -96,11 +93,10 @@ namespace AIProofread
 
         public static void ClearProofreadMarks(Document document)
         {
-            var _doc = document;
-            var _bookMarks = _doc.Bookmarks;
+            var _bookMarks = document.Bookmarks;
             // Reading Controls forces the VSTO host object for the document to exist before
             // bookmarks are deleted.
-            _ = Globals.Factory.GetVstoObject(_doc).Controls;
+            _ = Globals.Factory.GetVstoObject(document).Controls;
             // A copy, because deleting from Word's live collection while enumerating it skips the
             // bookmark after each deleted one.
             foreach (Word.Bookmark bookmark in _bookMarks.Cast<Word.Bookmark>().ToList())
@@ -169,20 +165,20 @@ namespace AIProofread
         /// <summary>
         /// 定位文本范围
         /// </summary>
-        public static Range FindRange(CorrectItem correct, CorrectContext sentense, ref int prevOffset, Document document, Range range)
+        public static Range FindRange(CorrectItem correct, CorrectContext context, ref int prevOffset, Document document, Range range)
         {
             var rangeText = range.Text;
             var origin = correct.Origin;
             var start = correct.Start;
             var end = correct.End;
-            var sentenceOffset = sentense.SentenceOffset;
-            var insert = sentense.Insert;
+            var sentenceOffset = context.SentenceOffset;
+            var insert = context.Insert;
             Range find;
-            object obj1 = range.Start + sentenceOffset + start;
-            object end1 = range.Start + sentenceOffset + end;
+            object findStart = range.Start + sentenceOffset + start;
+            object findEnd = range.Start + sentenceOffset + end;
             try
             {
-                find = document.Range(ref obj1, ref end1);
+                find = document.Range(ref findStart, ref findEnd);
                 if (find.Text == origin) return find;
                 // Up to five characters of the sentence just before the correction serve as an
                 // anchor; when Start is 0, 1 or 2 there is no usable prefix, so the text from
@@ -196,13 +192,12 @@ namespace AIProofread
                 var index = startBefore != null || endAfter != null ? rangeText.IndexOf(startBefore ?? endAfter, prevOffset) : -1;
                 if (index != -1)
                 {
-                    int tmp;
                     // A prefix anchor ends where the correction begins, so its length is added; a
                     // following anchor already begins at the correction.
-                    tmp = range.Start + index + (startBefore != null ? startBefore.Length : 0);
-                    obj1 = tmp;
-                    end1 = tmp + end - start;
-                    find = document.Range(ref obj1, ref end1);
+                    int position = range.Start + index + (startBefore != null ? startBefore.Length : 0);
+                    findStart = position;
+                    findEnd = position + end - start;
+                    find = document.Range(ref findStart, ref findEnd);
                     if (find.Text == origin) return find;
                 }
 
@@ -212,11 +207,9 @@ namespace AIProofread
                 if (index != -1)
                 {
                     index += range.Start;
-                    // end1 holds the start and obj1 the end here; the Range call swaps them back,
-                    // so the order of arguments matters.
-                    end1 = index;
-                    obj1 = index + origin.Length;
-                    find = document.Range(ref end1, ref obj1);
+                    findStart = index;
+                    findEnd = index + origin.Length;
+                    find = document.Range(ref findStart, ref findEnd);
                     return find;
                 }
                 else
@@ -241,7 +234,7 @@ namespace AIProofread
         /// <summary>
         /// 根据信息在文档中添加书签
         /// </summary>
-        public static Bookmark FindRangeAndCreateBookmark(CorrectItem correct, CorrectContext sentense, Document document, ref int prevOffset)
+        public static Bookmark FindRangeAndCreateBookmark(CorrectItem correct, CorrectContext context, Document document, ref int prevOffset)
         {
             Bookmark bookmark = null;
             try
@@ -259,12 +252,12 @@ namespace AIProofread
                     catch (Exception) { }
                 }
                 // Paragraph numbers are 1-based in Word, so a number above Count has no paragraph.
-                if (sentense.ParagraphNumber > document.Paragraphs.Count)
+                if (context.ParagraphNumber > document.Paragraphs.Count)
                 {
                     return null;
                 }
-                var header = document.Paragraphs[sentense.ParagraphNumber];
-                var find = FindRangeByCorrect(sentense, correct, header, document, prevOffset);
+                var paragraph = document.Paragraphs[context.ParagraphNumber];
+                var find = FindRangeByCorrect(context, correct, paragraph, document, prevOffset);
                 if (find != null)
                 {
                     bookmark = cm.AddBookmark(find, bookmarkName);
@@ -314,23 +307,23 @@ namespace AIProofread
                 // proofreading.
                 if (c.Insert == sentence.Text)
                 {
-                    object obj;
-                    object obj1;
+                    object findStart;
+                    object findEnd;
                     // An insertion has no original text, so a zero-length range marks the
                     // insertion point.
                     if (item.Tag == "i")
                     {
-                        obj = item.Start + sentenceOffset;
-                        obj1 = item.Start + sentenceOffset;
-                        return document.Range(ref obj, ref obj1);
+                        findStart = item.Start + sentenceOffset;
+                        findEnd = item.Start + sentenceOffset;
+                        return document.Range(ref findStart, ref findEnd);
                     }
                     else
                     {
-                        obj = item.Start + sentenceOffset;
+                        findStart = item.Start + sentenceOffset;
                         // End is treated as inclusive here, hence the +1; FindRange uses it as
                         // exclusive.
-                        obj1 = item.End + sentenceOffset + 1;
-                        var find = document.Range(ref obj, ref obj1);
+                        findEnd = item.End + sentenceOffset + 1;
+                        var find = document.Range(ref findStart, ref findEnd);
                         if (find.Text == item.Origin)
                         {
                             return find;
@@ -361,10 +354,10 @@ namespace AIProofread
                 var index = findBefore != null || findAfter != null ? paraText.IndexOf(findBefore ?? findAfter, prevOffset) : -1;
                 if (index != -1)
                 {
-                    var tmp = paragraphRange.Start + index + (findBefore != null ? findBefore.Length : 0);
-                    object obj = tmp;
-                    object end = tmp;
-                    return document.Range(ref obj, ref end);
+                    var insertPosition = paragraphRange.Start + index + (findBefore != null ? findBefore.Length : 0);
+                    object insertStart = insertPosition;
+                    object insertEnd = insertPosition;
+                    return document.Range(ref insertStart, ref insertEnd);
                 }
             }
             // A search start beyond the paragraph text would make IndexOf throw.
@@ -374,17 +367,17 @@ namespace AIProofread
                 return null;
             }
             var start = item.Start;
-            var end1 = item.End;
+            var end = item.End;
             var startBefore = start > 2 ? (start > INSERT_FIND_OFFSET ? insert.Substring(start - INSERT_FIND_OFFSET, INSERT_FIND_OFFSET) : insert.Substring(0, start)) : null;
-            var endAfter = startBefore == null ? (end1 + INSERT_FIND_OFFSET < insert.Length ? insert.Substring(start, INSERT_FIND_OFFSET) : insert.Substring(start, insert.Length - start)) : null;
+            var endAfter = startBefore == null ? (end + INSERT_FIND_OFFSET < insert.Length ? insert.Substring(start, INSERT_FIND_OFFSET) : insert.Substring(start, insert.Length - start)) : null;
             var i = startBefore != null || endAfter != null ? paraText.IndexOf(startBefore ?? endAfter, prevOffset) : -1;
             if (i != -1)
             {
-                var i1 = paragraphRange.Start + i + (startBefore != null ? startBefore.Length : 0);
-                object x = i1;
+                var anchorPosition = paragraphRange.Start + i + (startBefore != null ? startBefore.Length : 0);
+                object anchorStart = anchorPosition;
                 // End is inclusive here, so the range spans End - Start + 1 characters.
-                object end = i1 + end1 - start + 1;
-                var find = document.Range(ref x, ref end);
+                object anchorEnd = anchorPosition + end - start + 1;
+                var find = document.Range(ref anchorStart, ref anchorEnd);
                 if (find.Text == item.Origin)
                 {
                     return find;
@@ -464,17 +457,17 @@ namespace AIProofread
                 row.CreateCell(0).SetCellValue("序号");
                 row.CreateCell(1).SetCellValue("页");
                 row.CreateCell(2).SetCellValue("行");
-                var cell1 = row.CreateCell(3);
+                var detailHeader = row.CreateCell(3);
                 // Column width is in 1/256 of a character, so 128 * 160 is about 80 characters
                 // wide.
-                sheet.SetColumnWidth(3, (int)128d * 160);
-                cell1.SetCellValue("详细信息");
-                var cell2 = row.CreateCell(4);
-                sheet.SetColumnWidth(4, (int)128d * 20);
-                cell2.SetCellValue("异常");
-                var cell =  row.CreateCell(5);
-                sheet.SetColumnWidth(5, (int)128d * 20);
-                cell.SetCellValue("建议");
+                sheet.SetColumnWidth(3, 128 * 160);
+                detailHeader.SetCellValue("详细信息");
+                var exceptionHeader = row.CreateCell(4);
+                sheet.SetColumnWidth(4, 128 * 20);
+                exceptionHeader.SetCellValue("异常");
+                var suggestionHeader = row.CreateCell(5);
+                sheet.SetColumnWidth(5, 128 * 20);
+                suggestionHeader.SetCellValue("建议");
                 row.CreateCell(6).SetCellValue("处理状态");
 
                 var wordFont = CreateBaseFont(workbook);
@@ -515,11 +508,11 @@ namespace AIProofread
                         // above is not used for it.
                         richText.ApplyFont(item.Start,
                             item.Start + (item.Tag == "i" ? item.Text.Length : item.Origin.Length), redFont);
-                        var cell3 = row.CreateCell(3);
+                        var detailCell = row.CreateCell(3);
                         // The style object may be shared with other cells, so this change can
                         // apply to them too.
-                        cell3.CellStyle.WrapText = true;
-                        cell3.SetCellValue(richText);
+                        detailCell.CellStyle.WrapText = true;
+                        detailCell.SetCellValue(richText);
                         row.CreateCell(4).SetCellValue(item.Origin);
                         var fix = item.Text;
                         if (item.Tag == "r")//替换
