@@ -466,33 +466,32 @@ namespace AIProofread.Model
         /// <returns></returns>
         private Range LocateProofreadItem(CorrectItem correct, CorrectContext ctx, ref int prevOffset)
         {
-            var Doc = CurrentDocument;
             // Word paragraph numbers start at 1; a number past the end means the text changed
             // after proofreading, so the item is skipped.
-            if (ctx.ParagraphNumber > Doc.Paragraphs.Count)
+            if (ctx.ParagraphNumber > CurrentDocument.Paragraphs.Count)
             {
                 return null;
             }
-            Paragraph paragraph = Doc.Paragraphs[ctx.ParagraphNumber];
+            Paragraph paragraph = CurrentDocument.Paragraphs[ctx.ParagraphNumber];
             if (paragraph == null)
             {
                 return null;
             }
             Range paragraphRange = paragraph.Range;
             string text = paragraphRange.Text;
-            int paragraphstart = paragraphRange.Start;
+            int paragraphStart = paragraphRange.Start;
             Range paragraphSentence = paragraphRange.Sentences[ctx.SentenceNumber];
             // The sentence's start is already absolute in the document.
             ctx.SentenceOffset = paragraphSentence.Start;
             int sentenceOffset = ctx.SentenceOffset;
             // Fast path: if the sentence still matches the proofread text, the edit's offsets
             // inside it are used directly, but only when the text there still equals Origin.
-            if ((paragraphSentence.Text == ctx.Insert))
+            if (paragraphSentence.Text == ctx.Insert)
             {
-                var WordRange = Doc.Range(sentenceOffset + correct.Start, sentenceOffset + correct.End);
-                if (WordRange.Text == correct.Origin)
+                var range = CurrentDocument.Range(sentenceOffset + correct.Start, sentenceOffset + correct.End);
+                if (range.Text == correct.Origin)
                 {
-                    return WordRange;
+                    return range;
                 }
             }
             string content = ctx.Insert;
@@ -503,31 +502,31 @@ namespace AIProofread.Model
                 // anchor when Start > 2; for example Start 8 takes content[3..8]. Otherwise the
                 // text from Start forward is used and the position is placed at the anchor's
                 // start.
-                var preCut = correct.Start > 2 ? (correct.Start > INSERT_FIND_OFFSET ? content.Substring(correct.Start - INSERT_FIND_OFFSET, INSERT_FIND_OFFSET) : content.Substring(0, correct.Start)) : null;
-                var endCut = preCut != null ? null : (correct.End + INSERT_FIND_OFFSET < content.Length ? content.Substring(correct.Start, INSERT_FIND_OFFSET) : content.Substring(correct.Start, content.Length - correct.Start));
+                var findBefore = correct.Start > 2 ? (correct.Start > INSERT_FIND_OFFSET ? content.Substring(correct.Start - INSERT_FIND_OFFSET, INSERT_FIND_OFFSET) : content.Substring(0, correct.Start)) : null;
+                var findAfter = findBefore != null ? null : (correct.End + INSERT_FIND_OFFSET < content.Length ? content.Substring(correct.Start, INSERT_FIND_OFFSET) : content.Substring(correct.Start, content.Length - correct.Start));
                 // The search starts at prevOffset so that repeated text in a paragraph matches
                 // items in order instead of always finding the first one.
-                var index = preCut != null || endCut != null ? text.IndexOf(preCut ?? endCut, prevOffset) : -1;
+                var index = findBefore != null || findAfter != null ? text.IndexOf(findBefore ?? findAfter, prevOffset) : -1;
                 if (index != -1)
                 {
                     // With a leading anchor the insertion point comes just after it, giving an
                     // empty range to hold the insert.
-                    var insertpos = paragraphstart + index + (preCut != null ? preCut.Length : 0);
-                    return Doc.Range(insertpos, insertpos);
+                    var insertPosition = paragraphStart + index + (findBefore != null ? findBefore.Length : 0);
+                    return CurrentDocument.Range(insertPosition, insertPosition);
                 }
             }
             //语法固定错误
             int start = correct.Start, end = correct.End;
             // The same anchor rule as for insertions, but the result must still span end − start
             // characters whose text equals Origin.
-            var precut = start > 2 ? (start > INSERT_FIND_OFFSET ? content.Substring(start - INSERT_FIND_OFFSET, INSERT_FIND_OFFSET) : content.Substring(0, start)) : null;
-            var endcut = precut != null ? null : (end + INSERT_FIND_OFFSET < content.Length ? content.Substring(start, INSERT_FIND_OFFSET) : content.Substring(start, content.Length - start));
-            var pos = precut != null || endcut != null ? text.IndexOf(precut ?? endcut, prevOffset) : -1;
+            var startBefore = start > 2 ? (start > INSERT_FIND_OFFSET ? content.Substring(start - INSERT_FIND_OFFSET, INSERT_FIND_OFFSET) : content.Substring(0, start)) : null;
+            var endAfter = startBefore != null ? null : (end + INSERT_FIND_OFFSET < content.Length ? content.Substring(start, INSERT_FIND_OFFSET) : content.Substring(start, content.Length - start));
+            var pos = startBefore != null || endAfter != null ? text.IndexOf(startBefore ?? endAfter, prevOffset) : -1;
 
             if (pos != -1)
             {
-                var cpos = paragraphRange.Start + pos + (precut != null ? precut.Length : 0);
-                var range = Doc.Range(cpos, cpos + end - start);
+                var anchorPosition = paragraphRange.Start + pos + (startBefore != null ? startBefore.Length : 0);
+                var range = CurrentDocument.Range(anchorPosition, anchorPosition + end - start);
                 if (range.Text == correct.Origin)
                 {
                     return range;
@@ -542,8 +541,8 @@ namespace AIProofread.Model
                 return null;
             }
 
-            pos = paragraphstart + pos;
-            return Doc.Range(pos, pos + correct.Origin.Length);
+            pos = paragraphStart + pos;
+            return CurrentDocument.Range(pos, pos + correct.Origin.Length);
         }
 
         /// <summary>
@@ -577,17 +576,17 @@ namespace AIProofread.Model
             try
             {
                 selectProofreadId = -1;
-                foreach (ProofreadItem cmpt in marks.Values)
+                foreach (ProofreadItem item in marks.Values)
                 {
-                    if (cmpt.mark != null)
+                    if (item.mark != null)
                     {
                         // Blank placeholder text that was added for insertions the user has not
                         // accepted is removed before styles are reset.
-                        if (cmpt.content.Tag == "i" && cmpt.content.IsAccept == AcceptStatus.Default)
+                        if (item.content.Tag == "i" && item.content.IsAccept == AcceptStatus.Default)
                         {
-                            cmpt.mark.Text = "";
+                            item.mark.Text = "";
                         }
-                        cmpt.ResetMarkStyle();
+                        item.ResetMarkStyle();
 
                     }
                 }
@@ -975,15 +974,15 @@ namespace AIProofread.Model
         {
             TaskPane.Control.BeginInvoke(new Action(() =>
             {
-                var setting = new FormWebView(url, width, height);
+                var webView = new FormWebView(url, width, height);
                 if (dialog)
                 {
-                    setting.StartPosition = FormStartPosition.CenterScreen;
-                    setting.ShowDialog();
+                    webView.StartPosition = FormStartPosition.CenterScreen;
+                    webView.ShowDialog();
                     return;
                 }
-                setting.StartPosition = FormStartPosition.CenterParent;
-                setting.Show();
+                webView.StartPosition = FormStartPosition.CenterParent;
+                webView.Show();
             }));
         }
     }
