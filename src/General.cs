@@ -220,16 +220,16 @@ namespace AIProofread
 
             MD5CryptoServiceProvider p = new MD5CryptoServiceProvider();
             int index = 0;
-            Paragraphs ps = doc.Paragraphs;
-            foreach (Paragraph p2 in ps)
+            Paragraphs paragraphs = doc.Paragraphs;
+            foreach (Paragraph paragraph in paragraphs)
             {
                 // The counter advances for every paragraph, including skipped ones, so each stored
                 // index equals the paragraph's position in doc.Paragraphs.
                 index++;
 
-                Range range = p2.Range;
+                Range range = paragraph.Range;
 
-                string text = p2.Range.Text;
+                string text = paragraph.Range.Text;
                 // This skips blank paragraphs, table cell ends (text ending in "\r\a") and any
                 // paragraph inside a table.
                 if (text.Trim().Length != 0 && !text.EndsWith("\r\a") && range.Tables.Count <= 0)
@@ -248,31 +248,31 @@ namespace AIProofread
         /// </summary>
         public static List<DocumentText> GetTextListByParagraphRange(int start, int end)
         {
-            List<DocumentText> l = new List<DocumentText>();
-            Paragraphs ps = Globals.ThisAddIn.Application.ActiveDocument.Paragraphs;
-            int psc = ps.Count;
-            if (start > psc)
-                return l;
+            List<DocumentText> list = new List<DocumentText>();
+            Paragraphs paragraphs = Globals.ThisAddIn.Application.ActiveDocument.Paragraphs;
+            int count = paragraphs.Count;
+            if (start > count)
+                return list;
 
             start = Math.Max(start, 1);
-            end = Math.Min(end, psc);
+            end = Math.Min(end, count);
             for (int i = start; i <= end; i++)
             {
-                Paragraph p2 = ps[i];
-                Range range = p2.Range;
+                Paragraph paragraph = paragraphs[i];
+                Range range = paragraph.Range;
                 // Paragraphs in tables, paragraphs with footnotes or endnotes, and numbered or
                 // bulleted list items are left out.
                 if (range.Tables.Count > 0 || range.Endnotes.Count > 0 || range.Footnotes.Count > 0 || range.ListFormat.ListType != Microsoft.Office.Interop.Word.WdListType.wdListNoNumbering)
                 {
                     continue;
                 }
-                string text = p2.Range.Text;
+                string text = paragraph.Range.Text;
                 if (text.Trim().Length > 0)
                 {
-                    l.Add(new DocumentText(text, i));
+                    list.Add(new DocumentText(text, i));
                 }
             }
-            return l;
+            return list;
         }
 
         /// <summary>

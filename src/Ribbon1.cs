@@ -335,8 +335,8 @@ namespace AIProofread
                         stringBuilder.Append(rStr);
                         currentIndex++;
 
-                        var hasInv = rStr.Contains(targetStr);
-                        var character = new CorrectionCharacter(rStr.First(), hasInv, range.Start);
+                        var matched = rStr.Contains(targetStr);
+                        var character = new CorrectionCharacter(rStr.First(), matched, range.Start);
                         characters.Add(character);
                     }
                 }
@@ -403,35 +403,35 @@ namespace AIProofread
             
             var app = Globals.ThisAddIn.Application;
             var selRange = app.Selection.Range;
-            int startWord = GetIndexPageNumber(selRange);
-            var r = selRange.Information[WdInformation.wdFirstCharacterLineNumber];
+            int pageNumber = GetIndexPageNumber(selRange);
+            var lineNumber = selRange.Information[WdInformation.wdFirstCharacterLineNumber];
             
-            var pCount = 0;
+            var paragraphNumber = 0;
             if (selRange.Paragraphs.Count > 0)
             {
                 var firstPara = selRange.Paragraphs.First;
-                var firstEnd = firstPara.Range.Start;
-                var allPs = app.ActiveDocument.Paragraphs;
-                for (int i = 1; i <= allPs.Count; i++)
+                var firstStart = firstPara.Range.Start;
+                var paragraphs = app.ActiveDocument.Paragraphs;
+                for (int i = 1; i <= paragraphs.Count; i++)
                 {
-                    var p = allPs[i];
-                    var pEnd = p.Range.Start;
+                    var paragraph = paragraphs[i];
+                    var paragraphStart = paragraph.Range.Start;
 
-                    if (pEnd > firstEnd)
+                    if (paragraphStart > firstStart)
                     {
                         break;
                     }
 
-                    // Paragraph indexes start at 1, so pCount stays 0 only when no matching
-                    // paragraph was found.
-                    if (firstEnd == pEnd || p == firstPara)
+                    // Paragraph indexes start at 1, so paragraphNumber stays 0 only when no
+                    // matching paragraph was found.
+                    if (firstStart == paragraphStart || paragraph == firstPara)
                     {
-                        pCount = i;
+                        paragraphNumber = i;
                         break;
                     }
                 }
             }
-            System.Windows.Forms.MessageBox.Show($"当前页：{startWord}, 行：{r}, 段落：{pCount}");
+            System.Windows.Forms.MessageBox.Show($"当前页：{pageNumber}, 行：{lineNumber}, 段落：{paragraphNumber}");
         }
 
         private void ButtonSaveCache_Click(object sender, RibbonControlEventArgs e)
@@ -460,7 +460,7 @@ namespace AIProofread
 
         private void BtnOpenAppDir_Click(object sender, RibbonControlEventArgs e)
         {
-            System.Diagnostics.Process.Start((AppDomain.CurrentDomain.BaseDirectory));
+            System.Diagnostics.Process.Start(AppDomain.CurrentDomain.BaseDirectory);
         }
 
         private void BtnExportProofreadResult_Click(object sender, RibbonControlEventArgs e)

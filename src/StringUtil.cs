@@ -68,15 +68,15 @@ namespace AIProofread
         public static List<string> CutTextToSentences(string text)
         {
             List<string> list = new List<string>();
-            string[] tmp;
+            string[] sentences;
             // Splitting on "\r" and "\n" separately turns "\r\n" into an empty piece, which
             // PreProcessList folds back as an extra newline.
-            string[] paragraphs1 = text.Split(new string[] { "\r", "\n", "\r\n" }, System.StringSplitOptions.None);
-            paragraphs1 = PreProcessList(paragraphs1).ToArray();
-            for (int j = 0; j < paragraphs1.Length; j++)
+            string[] paragraphs = text.Split(new string[] { "\r", "\n", "\r\n" }, System.StringSplitOptions.None);
+            paragraphs = PreProcessList(paragraphs).ToArray();
+            for (int j = 0; j < paragraphs.Length; j++)
             {
-                tmp = CutParagraphSentences(paragraphs1[j]);
-                list.AddRange(AfterProcessList(tmp));
+                sentences = CutParagraphSentences(paragraphs[j]);
+                list.AddRange(AfterProcessList(sentences));
             }
             return list;
         }
