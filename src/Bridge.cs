@@ -161,7 +161,7 @@ namespace AIProofread
             return Globals.ThisAddIn.ActiveDocument.Id;
         }
 
-        public int GeIdBytDocument(Microsoft.Office.Interop.Word.Document document)
+        public int GetIdByDocument(Microsoft.Office.Interop.Word.Document document)
         {
             var m = Globals.ThisAddIn.documentList.Get(document);
             if (m != null)
@@ -320,7 +320,7 @@ namespace AIProofread
             result.Add("message", "success");
             result.Add("name", doc.Name);
             result.Add("fullName", doc.FullName);
-            result.Add("documentId", GeIdBytDocument(doc));
+            result.Add("documentId", GetIdByDocument(doc));
             result.Add("wordsCount", doc.Words.Count);
             result.Add("charactersCount", doc.Characters.Count);
             result.Add("content", Tools.GetAllText(doc));

@@ -20,16 +20,16 @@ namespace AIProofread
         public const int HT_CAPTION = 0x0002;  //标志位：窗体标题条的值是0x0002
 
         private readonly System.IntPtr target;
-        private readonly Form formHandle;
-        public EventForwarder(Form who)
+        private readonly Form form;
+        public EventForwarder(Form form)
         {
-            target = who.Handle;
-            formHandle = who;
+            target = form.Handle;
+            this.form = form;
         }
 
         public void Close()
         {
-            formHandle.Close();
+            form.Close();
         }
 
         public void MouseDownDrag()
