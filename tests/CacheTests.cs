@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using UtilLib;
 using Xunit;
 using static AIProofread.Tests.Host;
+using Auto = Microsoft.Office.Interop.Word.WdColor;
 
 namespace AIProofread.Tests
 {
@@ -59,7 +60,7 @@ namespace AIProofread.Tests
             Assert.Equal(0, Code(host.Run(() => B.InitProofreadCacheList(cache))));
             Assert.Equal(new[] { 1, 2 }, host.Active.marks.Keys);
             host.Run(() => B.processMark(1, AcceptStatus.Accept));
-            Assert.Equal("作", host.Mark("ai_proofread_1").Item1);
+            Assert.Equal(("作", Auto.wdColorAutomatic), host.Mark("ai_proofread_1"));
         }
 
         [Fact]

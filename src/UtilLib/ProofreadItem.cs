@@ -75,6 +75,11 @@ namespace UtilLib
                 mark = bookmark;
                 originSize = bookmark.Range.Font.Size;
                 originBackgroundColor = bookmark.Shading.BackgroundPatternColor;
+                // 从已保存文档重建的书签已带标记色，恢复时不再保留
+                if (originBackgroundColor == (WdColor)System.Drawing.ColorTranslator.ToOle(Colors.FromHex(Config.TextBackgroundColor)))
+                {
+                    originBackgroundColor = WdColor.wdColorAutomatic;
+                }
                 originColor = bookmark.Shading.ForegroundPatternColor;
             }
             SetMarkName();
